@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CurvatureManager : SingletonBehaviour<CurvatureManager>
+{
+	public bool DisableDinamicCurvature;
+}
