@@ -226,7 +226,9 @@ public class CarBehaviour : MonoBehaviour {
     }
     
     public void ChangeSticker(int n) {
-
+        if (stickers.Length == 0) return;
+        currentSticker = n % stickers.Length;
+        UpdateStickers();
     }
     #endregion
 
@@ -497,10 +499,10 @@ public class CarBehaviour : MonoBehaviour {
 	        }
 	        
         	// Update the sticker
-            stickers[0].Update();
+            stickers[currentSticker].Update();
 
             //Apply textures
-            chassis.material.SetTexture(0, stickers[0].New);
+            chassis.material.SetTexture(0, stickers[currentSticker].New);
         }
     }
     
@@ -605,6 +607,8 @@ public class CarBehaviour : MonoBehaviour {
     private void CalculateShadow() {
         ar = Mathf.SmoothDamp(ar, targetar, ref arv, 0.125f, Mathf.Infinity, Time.fixedDeltaTime);
         rro = Mathf.SmoothDamp(rro, targetrro, ref rrov, 0.125f, Mathf.Infinity, Time.fixedDeltaTime);
+        chassis.material.SetFloat("_AR", ar);
+        chassis.material.SetFloat("_RRO", rro);
     }
 
     //Called from DeadEvent clases.

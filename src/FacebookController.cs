@@ -123,10 +123,22 @@ public class FacebookController : SingletonBehaviour<FacebookController>
     #region SCORE
     public void ForceUpdateScoreWithLeaderboards()
     {
+        shouldLoadLeaderBoardsUponScoreSubmission = true;
+        FB.API("me/scores", HttpMethod.GET, ReciveScoreCallback);
     }
 
     private void ReciveScoreCallback(FBResult result)
     {
+        if (!string.IsNullOrEmpty(result.Error))
+        {
+            if (showDebug) Debug.Log("Facebook: callback error => " + result.Error);
+            return;
+        }
+
+        // The player's own entry, if any, holds the score to submit again.
+        List<object> entries = (List<object>)((Dictionary<string, object>)Json.Deserialize(result.Text))["data"];
+        int score = entries.Count > 0 ? (int)(long)((Dictionary<string, object>)entries[0])["score"] : 0;
+        SubmitScore(score);
     }
     #endregion
 
@@ -180,6 +192,12 @@ public class FacebookController : SingletonBehaviour<FacebookController>
 
     public void GetLeaderBoards()
     {
+        // One download at a time.
+        if (!downloadingLeaderboards)
+        {
+            downloadingLeaderboards = true;
+            FB.API("/app/scores", HttpMethod.GET, LeaderBoardsCallback);
+        }
     }
 
     private void LeaderBoardsCallback(FBResult result)

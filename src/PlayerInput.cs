@@ -89,6 +89,7 @@ public class PlayerInput : SingletonBehaviour<PlayerInput> {
     float targetKeyHorizontal = 0;
             
     void FixedUpdate() {
+        carBehaviour.acceleration = buttonDirection;
     }
     #endregion
 }
