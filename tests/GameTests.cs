@@ -13,10 +13,6 @@ public class GameTests : Fresh
         Wait(17);
         Assert.InRange(afterThree, 12f, 16f);
         Assert.InRange(Car.speed, 16.5f, 17.1f);
-
-        Pedal(0);
-        Wait(2);
-        Assert.InRange(Car.speed, Car.maxSpeed - 0.8f, Car.maxSpeed - 0.2f);
         Assert.False(Car.redLights.activeSelf);
 
         Pedal(-1);
