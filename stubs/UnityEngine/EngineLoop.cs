@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.frameCount++;
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in Active<MonoBehaviour>())
                 if (Live(b) && !b.started)
                 {
                     b.started = true;
@@ -71,16 +71,17 @@ namespace UnityEngine
             FlurryAndroid.sessions.Clear();
         }
 
-        static List<MonoBehaviour> Behaviours()
+        /// <summary>The components of that type on active objects, in the order the objects were made.</summary>
+        internal static List<T> Active<T>()
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToList();
         }
 
         static bool Live(MonoBehaviour b) { return b != null && b.enabled && b.gameObject.activeInHierarchy; }
 
         static void Each(string message)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in Active<MonoBehaviour>())
                 if (Live(b) && b.started) Call(b, message);
         }
 
@@ -174,7 +175,7 @@ namespace UnityEngine
         /// </summary>
         static void Contacts()
         {
-            var boxes = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).ToList();
+            List<BoxCollider> boxes = Active<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)

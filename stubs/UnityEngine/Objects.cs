@@ -92,7 +92,7 @@ namespace UnityEngine
         /// <summary>The first live component of the type on an active object, or null.</summary>
         public static Object FindObjectOfType(Type type)
         {
-            return EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+            return EngineLoop.Active<Component>().FirstOrDefault(type.IsInstanceOfType);
         }
     }
 
