@@ -608,7 +608,7 @@ public class PoliceBehaviour : MonoBehaviour
     {
         if (col.gameObject.tag == "Player")
         {
-            // A contact normal within 45 degrees of backward means the player hit the police from
+            // A contact normal within 45 degrees of backward means the police hit the player from
             // behind: bonus points and braking instead of damage.
             if (Vector3.Angle(col.contacts[0].normal, Vector3.back) < 45f)
             {

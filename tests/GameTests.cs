@@ -141,15 +141,14 @@ public class GameTests : Fresh
     public void PoliceCatchesUpThenFallsBehindAndIsRemoved()
     {
         Game(police: true);
-        Object.DestroyImmediate(Car.GetComponent<BoxCollider>()); // the chase alone, without the ramming
+        Pedal(1);
         Assert.True(MobManager.instance.policeExists);
-        float closest = float.MaxValue;
         while (Time.time < 17.4f)
         {
-            Wait(0.1f);
-            closest = System.Math.Min(closest, Mathf.Abs(Car.transform.position.z - Police.transform.position.z));
+            Car.targetX = Police.transform.position.x; // the player keeps in front, in the police car's lane
+            Wait(0.02f);
         }
-        Assert.True(closest < 1, "closest " + closest);
+        Assert.True(GameManager.instance.score >= 200, "the police car caught up and ran into the back");
         float gap = 0;
         while (Police != null && Time.time < 25)
         {
@@ -159,6 +158,7 @@ public class GameTests : Fresh
         Assert.Null(Police);
         Assert.InRange(gap, 14.5f, 16.5f);
         Assert.False(MobManager.instance.policeExists);
+        Assert.False(GameManager.instance.playerDied);
     }
 
     [Theory]
@@ -170,9 +170,9 @@ public class GameTests : Fresh
         Game(police: true);
         Wait(0.1f);
         Vector3 car = Car.transform.position;
-        Police.speed = 5;
+        Police.speed = hit == "behind" ? 15 : 5;
         Police.targetX = hit == "behind" ? car.x : car.x - 1.7f;
-        Police.transform.position = new Vector3(Police.targetX, 0, car.z + (hit == "behind" ? 5 : 0));
+        Police.transform.position = new Vector3(Police.targetX, 0, car.z - (hit == "behind" ? 5 : 0));
         if (hit == "shield") Car.Shield();
         float policeX = Police.targetX;
         Wait(0.02f);

@@ -171,7 +171,8 @@ namespace UnityEngine
         /// <summary>
         /// Axis-aligned boxes, where at least one side has a Rigidbody: OnTriggerEnter or
         /// OnCollisionEnter on both when they begin to overlap, OnTriggerExit when a trigger
-        /// overlap ends.
+        /// overlap ends. As in Unity, each side's contact normal points from the other collider
+        /// toward itself.
         /// </summary>
         static void Contacts()
         {
@@ -196,8 +197,8 @@ namespace UnityEngine
                     if (overlap.x <= overlap.y && overlap.x <= overlap.z) normal = new Vector3(Mathf.Sign(d.x), 0, 0);
                     else if (overlap.y <= overlap.z) normal = new Vector3(0, Mathf.Sign(d.y), 0);
                     else normal = new Vector3(0, 0, Mathf.Sign(d.z));
-                    Send(a.gameObject, "OnCollisionEnter", new Collision(b.gameObject, normal));
-                    Send(b.gameObject, "OnCollisionEnter", new Collision(a.gameObject, -normal));
+                    Send(a.gameObject, "OnCollisionEnter", new Collision(b.gameObject, -normal));
+                    Send(b.gameObject, "OnCollisionEnter", new Collision(a.gameObject, normal));
                 }
             foreach (var (a, b) in touching)
                 if (!now.Contains((a, b)) && a != null && b != null && (a.isTrigger || b.isTrigger))
