@@ -90,6 +90,7 @@ public class FacebookController : SingletonBehaviour<FacebookController>
                 PendingCallback(false);
                 PendingCallback = null;
             }
+            ActionToFinish = null;
 
             if (showDebug) Debug.Log("Facebook Error Response:" + result.Error);
 			OnLogIn(false);
@@ -102,6 +103,7 @@ public class FacebookController : SingletonBehaviour<FacebookController>
                 PendingCallback(false);
                 PendingCallback = null;
             }
+            ActionToFinish = null;
             if (showDebug) Debug.Log("Facebook: Login cancelled by Player");
 			OnLogIn(false);
         }

@@ -58,6 +58,10 @@ public class PluginsTests : Fresh
         Assert.Equal(new[] { shared }, results);
         Assert.Equal(shared, FB.IsLoggedIn);
         Assert.Equal(shared ? 1 : 0, FB.posts.Count);
+        // A later login of its own shares nothing.
+        FB.loginAnswer = FB.LoginAnswer.Accept;
+        FacebookController.instance.LogIn();
+        Assert.Equal(shared ? 1 : 0, FB.posts.Count);
     }
 
     [Fact]
