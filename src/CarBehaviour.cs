@@ -460,9 +460,7 @@ public class CarBehaviour : MonoBehaviour {
 
 
 
-            // volume already includes GameManager.volume, so the target is scaled by the master
-            // volume twice.
-            carEngineSound.volume = Mathf.SmoothDamp(carEngineSound.volume, volume * GameManager.volume, ref engineVolumeChangeVel, 0.1f); //Uses a smooth function to slowly transition between volumes.
+            carEngineSound.volume = Mathf.SmoothDamp(carEngineSound.volume, volume, ref engineVolumeChangeVel, 0.1f); //Uses a smooth function to slowly transition between volumes.
 
             // Pitch rises within each gear and drops at each shift. The extra 0.2 per gear lifts
             // the floor as gears go up.
@@ -474,9 +472,9 @@ public class CarBehaviour : MonoBehaviour {
         }
         if (tireBurnSound != null) {
             if (acceleration == -1 && currentAcceleration != 0) {
-                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 1 * GameManager.volume, ref tireVolumeChangeVel, 0.1f) * GameManager.volume;
+                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 1 * GameManager.volume, ref tireVolumeChangeVel, 0.1f);
             } else {
-                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 0, ref tireVolumeChangeVel, 0.1f) * GameManager.volume;
+                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 0, ref tireVolumeChangeVel, 0.1f);
             }
         }
     }

@@ -494,9 +494,7 @@ public class PoliceBehaviour : MonoBehaviour
                 policeSirenSound.volume = 0;
             }
 
-			// targetVolume already includes GameManager.volume, so the global volume is applied
-			// twice here.
-			carEngineSound.volume = Mathf.SmoothDamp (carEngineSound.volume, targetVolume * GameManager.volume, ref engineVolumeChangeVel, 0.1f);
+			carEngineSound.volume = Mathf.SmoothDamp (carEngineSound.volume, targetVolume, ref engineVolumeChangeVel, 0.1f);
 			// Pitch rises from 1 within each gear and gains 0.2 bands per gear, which makes it
 			// drop back after each shift.
 			carEngineSound.pitch = Mathf.SmoothDamp(carEngineSound.pitch, ((gearSpeed + (0.2f * currentGear)) / ((maxSpeed - minSpeed) / numberOfGears) * 0.5f) + 1, ref enginePitchChangeVel, pitchChangeSpeed);
@@ -505,11 +503,11 @@ public class PoliceBehaviour : MonoBehaviour
         {
             if (acceleration == -1 && currentAcceleration != 0)
             {
-                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 1f * GameManager.volume, ref tireVolumeChangeVel, 0.1f) * GameManager.volume;
+                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 1f * GameManager.volume, ref tireVolumeChangeVel, 0.1f);
             }
             else
             {
-                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 0, ref tireVolumeChangeVel, 0.1f) * GameManager.volume;
+                tireBurnSound.volume = Mathf.SmoothDamp(tireBurnSound.volume, 0, ref tireVolumeChangeVel, 0.1f);
             }
         }
 	}

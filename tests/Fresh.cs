@@ -17,6 +17,7 @@ public abstract class Fresh
         EngineLoop.Reset();
         typeof(KeepContainerAlive).GetField("objectCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         PluginsConfiguration.adMobAndroidInterstitialId = adUnitId;
+        GameManager.volume = 1;
     }
 
     protected static CarBehaviour Car { get { return GameManager.instance.playerCarBehaviour; } }

@@ -102,6 +102,11 @@ public class GameTests : Fresh
         Wait(1);
         Assert.Equal(0.6f, Car.carEngineSound.volume, 2);
         Assert.Equal(0, Car.tireBurnSound.volume, 2);
+        GameManager.volume = 0.5f;
+        Car.speed = 20;
+        Pedal(-1);
+        Wait(0.3f);
+        Assert.InRange(Car.tireBurnSound.volume, 0.4f, 0.5f);
     }
 
     [Fact]
