@@ -79,6 +79,7 @@ public class AdMobController : SingletonBehaviour<AdMobController>
 		// If no ad is loaded, nothing is shown and no new request is made here.
 		if(AdMob.isInterstitalReady())
 		{
+			interstitialReady = false;
 			AdMob.displayInterstital();
 		}
 	}

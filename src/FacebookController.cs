@@ -335,6 +335,7 @@ public class FacebookController : SingletonBehaviour<FacebookController>
 
         scoreTexture.Apply();
         byte[] scoreImage = scoreTexture.EncodeToPNG();
+        Destroy(scoreTexture);
 
         WWWForm form = new WWWForm();
         form.AddBinaryData("image", scoreImage, "DriftZoneScore.png");

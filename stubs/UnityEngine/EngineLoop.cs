@@ -136,7 +136,8 @@ namespace UnityEngine
                 g.destroyed = true;
                 return;
             }
-            var component = (Component)o;
+            // An asset, such as a texture, is only freed.
+            if (!(o is Component component)) { o.destroyed = true; return; }
             if (component.awoken) Call(component, "OnDestroy");
             routines.RemoveAll(r => r.owner == component);
             component.gameObject.components.Remove(component);
