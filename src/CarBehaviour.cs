@@ -505,8 +505,6 @@ public class CarBehaviour : MonoBehaviour {
     }
     
     
-    int tmp;
-    
     #region Math - Lane Changing
 
     private Vector3 CalculateDesiredPosition() {
@@ -619,11 +617,11 @@ public class CarBehaviour : MonoBehaviour {
     }
 
     //Called from RespawnAnimation class
-    public void MiguMiguMig() {
-        StartCoroutine("MigMig");
+    public void RespawnBlink() {
+        StartCoroutine("RespawnBlinkCoroutine");
     }
 
-    IEnumerator MigMig() {
+    IEnumerator RespawnBlinkCoroutine() {
         respawning = true;
 
         //Blink off
@@ -636,11 +634,11 @@ public class CarBehaviour : MonoBehaviour {
         }
 
         steeringDisabled = true;
-        float tttime = 0;
+        float hiddenTime = 0;
         // Paused time is not counted, so the hidden phase always lasts 0.75 s of unpaused play.
-        while(tttime < 0.75f) {
+        while(hiddenTime < 0.75f) {
             if(!SingletonBehaviour<GameManager>.instance.pause) {
-                tttime += Time.deltaTime;
+                hiddenTime += Time.deltaTime;
             }
             yield return new WaitForEndOfFrame();
         }

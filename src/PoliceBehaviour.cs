@@ -74,7 +74,7 @@ public class PoliceBehaviour : MonoBehaviour
     public float targetX = 1f;
 
     private bool shiftingGears;
-    private bool bleh = false;
+    private bool chaseOver = false;
 
     [HideInInspector]
 	public float acceleration;
@@ -161,10 +161,10 @@ public class PoliceBehaviour : MonoBehaviour
 
         yield return new WaitForSeconds(17.5f);
 
-        // Setting bleh stops PoliceAI from overwriting acceleration, so the car keeps braking from
+        // Setting chaseOver stops PoliceAI from overwriting acceleration, so the car keeps braking from
         // here on.
         acceleration = -1f;
-        bleh = true;
+        chaseOver = true;
 
         // Polled every 0.1 s rather than every frame; MobManager is told before Destroy so it can
         // clear its police state.
@@ -354,7 +354,7 @@ public class PoliceBehaviour : MonoBehaviour
     #region Controlls
     private void PoliceAI()
     {
-        if(bleh)
+        if(chaseOver)
         {
             return;
         }

@@ -260,7 +260,7 @@ public class GameTests : Fresh
     public void RespawnBlinksTheCarAndGivesSteeringBack()
     {
         Game();
-        Car.MiguMiguMig();
+        Car.RespawnBlink();
         Assert.False(Car.chassis.enabled);
         Input.acceleration = new Vector3(0.6f, 0, 0);
         float x = Car.targetX;
