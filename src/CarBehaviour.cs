@@ -52,7 +52,7 @@ public class CarBehaviour : MonoBehaviour {
     
     private bool doubleScore {
         get {
-            return SingletonBehaviour<GameManager>.instance.doubleScore;
+            return GameManager.instance.doubleScore;
         }
     }
 
@@ -113,7 +113,7 @@ public class CarBehaviour : MonoBehaviour {
     void Awake() {
         initialScale = transform.localScale;
         //If the game manager is missing for some reason...
-        if (SingletonBehaviour<GameManager>.instance == null) {
+        if (GameManager.instance == null) {
             enabled = false; //Make the car NOT controlable
         }
 
@@ -140,7 +140,7 @@ public class CarBehaviour : MonoBehaviour {
 
             go.transform.localScale = chassis.transform.localScale;
 
-            go.renderer.material = SingletonBehaviour<PowerupManager>.instance.shield;
+            go.renderer.material = PowerupManager.instance.shield;
             shieldRenderer = (MeshRenderer)go.renderer;
             shieldRenderer.material.SetFloat("_On", 0);
         }
@@ -234,7 +234,7 @@ public class CarBehaviour : MonoBehaviour {
 
     private float minSpeed {
         get {
-            return SingletonBehaviour<MobManager>.instance.mobSpeed; //This is the constant that's everywhere throughout the code, this is also the lowest speed any car can go to.
+            return MobManager.instance.mobSpeed; //This is the constant that's everywhere throughout the code, this is also the lowest speed any car can go to.
         }
     }
 
@@ -321,39 +321,39 @@ public class CarBehaviour : MonoBehaviour {
         //Sound Volume
         CalculateSoundVolumes();
 
-        if (SingletonBehaviour<GameManager>.instance.pause) 
+        if (GameManager.instance.pause) 
             return;
 
         Turn(); //Left-right movement.
         
         //Give score based on distance
-        if (speed >= 19.5f && !SingletonBehaviour<GameManager>.instance.playerDied) { //Check if we're going at a speed where the player can get score
+        if (speed >= 19.5f && !GameManager.instance.playerDied) { //Check if we're going at a speed where the player can get score
             // Scoring starts at 19.5 m/s and pays (speed - 9) per second. At 20 m/s that is 11
             // points per second, doubled when double score is on.
-            SingletonBehaviour<GameManager>.instance.score += (speed - 9) * Time.fixedDeltaTime * (doubleScore ? 2 : 1);
+            GameManager.instance.score += (speed - 9) * Time.fixedDeltaTime * (doubleScore ? 2 : 1);
             // In two-way traffic, x below -0.25 is treated as the oncoming side. There the same
             // amount is added a second time and also collected for the HUD counter.
-            if (SingletonBehaviour<MobManager>.instance.twoWayTraffic && transform.position.x < -0.25f) {
-                SingletonBehaviour<GameManager>.instance.score += (speed - 9) * Time.fixedDeltaTime * (doubleScore ? 2 : 1);
+            if (MobManager.instance.twoWayTraffic && transform.position.x < -0.25f) {
+                GameManager.instance.score += (speed - 9) * Time.fixedDeltaTime * (doubleScore ? 2 : 1);
                 oppositeDirectionScore += (speed - 9) * Time.fixedDeltaTime * (doubleScore ? 2 : 1);
-                SingletonBehaviour<HUD>.instance.oppositeDirectionGizmo.Show(oppositeDirectionScore);
+                HUD.instance.oppositeDirectionGizmo.Show(oppositeDirectionScore);
             } else {
                 oppositeDirectionScore = 0;
-                SingletonBehaviour<HUD>.instance.oppositeDirectionGizmo.Hide();
+                HUD.instance.oppositeDirectionGizmo.Hide();
             }
         }
 
-        if (!SingletonBehaviour<GameManager>.instance.playerDied) {
-            SingletonBehaviour<GameManager>.instance.distanceTravelled += speed * Time.fixedDeltaTime;
+        if (!GameManager.instance.playerDied) {
+            GameManager.instance.distanceTravelled += speed * Time.fixedDeltaTime;
 
             if (speed > 19.9f) { //From a speed of 20 metres per second and above
-                SingletonBehaviour<GameManager>.instance.distanceAbove100kmh += speed * Time.fixedDeltaTime;
+                GameManager.instance.distanceAbove100kmh += speed * Time.fixedDeltaTime;
             }
 
-            if (SingletonBehaviour<MobManager>.instance.twoWayTraffic) {
+            if (MobManager.instance.twoWayTraffic) {
                 if (transform.position.x < -0.25f) {
                     if (speed > 15) {
-                        SingletonBehaviour<GameManager>.instance.oppositeDirection += speed * Time.fixedDeltaTime;
+                        GameManager.instance.oppositeDirection += speed * Time.fixedDeltaTime;
                     }
                 }
             }
@@ -418,8 +418,8 @@ public class CarBehaviour : MonoBehaviour {
         
         //Align shadow with car.
         if (shadow != null) {
-            shadow.position = base.rigidbody.position + shadowRelativePosition; //Follow the car's movement.
-            shadowRotation = base.transform.rotation.eulerAngles;
+            shadow.position = rigidbody.position + shadowRelativePosition; //Follow the car's movement.
+            shadowRotation = transform.rotation.eulerAngles;
             shadowRotation.x = 0;
             shadowRotation.z = 0;
             shadow.rotation = Quaternion.Euler(shadowRotation);
@@ -637,7 +637,7 @@ public class CarBehaviour : MonoBehaviour {
         float hiddenTime = 0;
         // Paused time is not counted, so the hidden phase always lasts 0.75 s of unpaused play.
         while(hiddenTime < 0.75f) {
-            if(!SingletonBehaviour<GameManager>.instance.pause) {
+            if(!GameManager.instance.pause) {
                 hiddenTime += Time.deltaTime;
             }
             yield return new WaitForEndOfFrame();
@@ -647,7 +647,7 @@ public class CarBehaviour : MonoBehaviour {
 
         //Blink on and off
         for (int i = 0; i < 7; i++) {
-            while(SingletonBehaviour<GameManager>.instance.pause) {
+            while(GameManager.instance.pause) {
                 yield return new WaitForEndOfFrame();
             }
             foreach (MeshRenderer m in mr) {
@@ -663,7 +663,7 @@ public class CarBehaviour : MonoBehaviour {
 
     #region Powerups
     public void Shrink() {
-        SingletonBehaviour<GameManager>.instance.pop.DoPop();
+        GameManager.instance.pop.DoPop();
         StartCoroutine(ShrinkCor());
     }
 
@@ -680,12 +680,12 @@ public class CarBehaviour : MonoBehaviour {
         float timer = (GlobalPreferences.GetPowerupUpgrades()[2] * 6) + 4;
         
         float totalTime = timer;
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shrink);
+        HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shrink);
         while (timer > 0) {
-            if (SingletonBehaviour<GameManager>.instance.pause) {
+            if (GameManager.instance.pause) {
                 yield return null;
             } else {
-                SingletonBehaviour<HUD>.instance.currentBonusGizmo.fill = timer / totalTime;
+                HUD.instance.currentBonusGizmo.fill = timer / totalTime;
                 timer -= Time.deltaTime;
                 // yield returning a float only waits one frame. The countdown uses deltaTime and
                 // skips paused frames.
@@ -696,10 +696,10 @@ public class CarBehaviour : MonoBehaviour {
         pos = transform.position;
         pos.y = 0;
         transform.position = pos;
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Hide();
+        HUD.instance.currentBonusGizmo.Hide();
         transform.localScale = initialScale;
         shadow.localScale = shadowInitialScale;
-        SingletonBehaviour<PowerupManager>.instance.currentPowerup = PowerupManager.Powerup.None;
+        PowerupManager.instance.currentPowerup = PowerupManager.Powerup.None;
     }
 
     public void Shield() {
@@ -713,14 +713,14 @@ public class CarBehaviour : MonoBehaviour {
         float timer = (GlobalPreferences.GetPowerupUpgrades()[0] * 6) + 4;
         
         float totalTime = timer;
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shield);
+        HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shield);
         // Setting shieldOn to false from outside ends the shield early. It still runs the 0.1 s
         // flash and resets the powerup.
         while (timer > 0 && shieldOn) {
-            if (SingletonBehaviour<GameManager>.instance.pause) {
+            if (GameManager.instance.pause) {
                 yield return null;
             } else {
-                SingletonBehaviour<HUD>.instance.currentBonusGizmo.fill = timer / totalTime;
+                HUD.instance.currentBonusGizmo.fill = timer / totalTime;
                 timer -= Time.deltaTime;
                 yield return Time.deltaTime;
             }
@@ -729,8 +729,8 @@ public class CarBehaviour : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
         shieldRenderer.material.SetFloat("_On", 0);
         shieldOn = false;
-        SingletonBehaviour<PowerupManager>.instance.currentPowerup = PowerupManager.Powerup.None;
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Hide();
+        PowerupManager.instance.currentPowerup = PowerupManager.Powerup.None;
+        HUD.instance.currentBonusGizmo.Hide();
     }
 
     public void Police(int lane = 0) {
@@ -742,25 +742,25 @@ public class CarBehaviour : MonoBehaviour {
         float timer = (GlobalPreferences.GetPowerupUpgrades()[3] * 6) + 4;
         
         float totalTime = timer;
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Police);
+        HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Police);
 
         // Clears the lane the car is in when the powerup starts. Setting clearLane back to -1 at
         // the end releases it.
-        SingletonBehaviour<MobManager>.instance.clearLane = StraightEndlessGenerator.XTrack(transform.position.x);
+        MobManager.instance.clearLane = StraightEndlessGenerator.XTrack(transform.position.x);
 
         while (timer > 0) {
-            if (SingletonBehaviour<GameManager>.instance.pause) {
+            if (GameManager.instance.pause) {
                 yield return null;
             } else {
-                SingletonBehaviour<HUD>.instance.currentBonusGizmo.fill = timer / totalTime;
+                HUD.instance.currentBonusGizmo.fill = timer / totalTime;
                 timer -= Time.deltaTime;
                 yield return Time.deltaTime;
             }
         }
-        SingletonBehaviour<HUD>.instance.currentBonusGizmo.Hide();
+        HUD.instance.currentBonusGizmo.Hide();
 
-        SingletonBehaviour<MobManager>.instance.clearLane = -1;
-        SingletonBehaviour<PowerupManager>.instance.currentPowerup = PowerupManager.Powerup.None;
+        MobManager.instance.clearLane = -1;
+        PowerupManager.instance.currentPowerup = PowerupManager.Powerup.None;
     }
     #endregion
 }

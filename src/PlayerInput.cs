@@ -31,7 +31,7 @@ public class PlayerInput : SingletonBehaviour<PlayerInput> {
     //Quick definitions for the properties.    
     private CarBehaviour carBehaviour {
         get {
-            return SingletonBehaviour<GameManager>.instance.playerCarBehaviour;
+            return GameManager.instance.playerCarBehaviour;
         }
     }
     #endregion
@@ -71,7 +71,7 @@ public class PlayerInput : SingletonBehaviour<PlayerInput> {
 
         // Sensitivity is 6 for the lowest strafeSpeed and falls to 4 at 10 and above. Together
         // these make 0.41 tilt give full turn at worst handling and 0.5 at best.
-        horizontalinput = Mathf.Clamp(((6 - Mathf.InverseLerp(6, 10, SingletonBehaviour<GameManager>.instance.playerCarBehaviour.strafeSpeed) * 2f) ) * horizontalinput, -1, 1);
+        horizontalinput = Mathf.Clamp(((6 - Mathf.InverseLerp(6, 10, GameManager.instance.playerCarBehaviour.strafeSpeed) * 2f) ) * horizontalinput, -1, 1);
 
         horizontalinput = Mathf.Clamp(horizontalinput, -1, 1);
 

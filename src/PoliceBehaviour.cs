@@ -85,8 +85,8 @@ public class PoliceBehaviour : MonoBehaviour
     #endregion
 
     #region Properties
-    private CarBehaviour playerCarBehaviour { get { return SingletonBehaviour<GameManager>.instance.playerCarBehaviour; } }
-    private Transform playerTransform { get { return SingletonBehaviour<GameManager>.instance.playerTransform; } }
+    private CarBehaviour playerCarBehaviour { get { return GameManager.instance.playerCarBehaviour; } }
+    private Transform playerTransform { get { return GameManager.instance.playerTransform; } }
     #endregion
 
     #region Unity Mehods
@@ -97,7 +97,7 @@ public class PoliceBehaviour : MonoBehaviour
     {
         // With no GameManager the script is disabled, since every per-step method reads the player
         // through it; Awake itself still runs to the end.
-        if (SingletonBehaviour<GameManager>.instance == null)
+        if (GameManager.instance == null)
         {
             enabled = false;
         }
@@ -132,7 +132,7 @@ public class PoliceBehaviour : MonoBehaviour
     /// </summary>
     IEnumerator Start()
     {
-        SingletonBehaviour<MobManager>.instance.policeExists = true;
+        MobManager.instance.policeExists = true;
         Vector3 pos = transform.position;
         pos.x = targetX;
         transform.position = pos;
@@ -172,11 +172,11 @@ public class PoliceBehaviour : MonoBehaviour
         {
             yield return new WaitForSeconds(.1f);
         }
-        SingletonBehaviour<MobManager>.instance.PoliceDied();
+        MobManager.instance.PoliceDied();
         Destroy(gameObject);
     }
 
-    private float minSpeed { get { return SingletonBehaviour<MobManager>.instance.mobSpeed; } }
+    private float minSpeed { get { return MobManager.instance.mobSpeed; } }
     /// <summary>
     /// Position within the current gear band. Example: minSpeed 10, maxSpeed 42, 4 gears gives
     /// bands of 8, so speed 27 is gear 2 with gearSpeed 1. At or past the top gear one band is
@@ -256,7 +256,7 @@ public class PoliceBehaviour : MonoBehaviour
         CalculateSoundVolumes();
 
         // skip the update if the game is paused
-        if (SingletonBehaviour<GameManager>.instance.pause || SingletonBehaviour<GameManager>.instance.playerDied)
+        if (GameManager.instance.pause || GameManager.instance.playerDied)
         {
             return;
         }
@@ -485,7 +485,7 @@ public class PoliceBehaviour : MonoBehaviour
         		targetVolume = 0.3f * GameManager.volume;
 			}
 
-            if (!SingletonBehaviour<GameManager>.instance.playerDied)
+            if (!GameManager.instance.playerDied)
             {
                 policeSirenSound.volume = 1 * GameManager.volume;
             }
@@ -613,16 +613,16 @@ public class PoliceBehaviour : MonoBehaviour
                 acceleration = -1;
                 speed = 0.8f * playerCarBehaviour.speed;
 
-                SingletonBehaviour<HUD>.instance.BonusScorePopup(1, 200);
-                SingletonBehaviour<GameManager>.instance.score += 200;
+                HUD.instance.BonusScorePopup(1, 200);
+                GameManager.instance.score += 200;
             }
-            else if (SingletonBehaviour<GameManager>.instance.playerCarBehaviour.shieldOn)
+            else if (GameManager.instance.playerCarBehaviour.shieldOn)
             {
-                PushCar(transform.position - SingletonBehaviour<GameManager>.instance.playerTransform.position);
-                SingletonBehaviour<GameManager>.instance.playerCarBehaviour.shieldOn = false;
+                PushCar(transform.position - GameManager.instance.playerTransform.position);
+                GameManager.instance.playerCarBehaviour.shieldOn = false;
             }
             else
-                SingletonBehaviour<GameManager>.instance.KillPlayer(false);
+                GameManager.instance.KillPlayer(false);
         }
     }
 
@@ -637,9 +637,9 @@ public class PoliceBehaviour : MonoBehaviour
             CurvatureManager.instance.DisableDinamicCurvature = false;
         }
 
-        if (SingletonBehaviour<MobManager>.instance != null)
+        if (MobManager.instance != null)
         {
-            SingletonBehaviour<MobManager>.instance.policeExists = false;
+            MobManager.instance.policeExists = false;
         }
     }
 }

@@ -26,7 +26,7 @@ public class SkidmarkBehaviour : MonoBehaviour {
 
     bool modifyPos = true;
     void FixedUpdate() {
-        if(SingletonBehaviour<GameManager>.instance == null) {
+        if(GameManager.instance == null) {
             return;
         }
 
@@ -34,7 +34,7 @@ public class SkidmarkBehaviour : MonoBehaviour {
         if(Time.timeScale != 1)
             return;
 
-        if(SingletonBehaviour<GameManager>.instance.pause)
+        if(GameManager.instance.pause)
             return;
 
         if (rotateMe) {
