@@ -675,9 +675,8 @@ public class CarBehaviour : MonoBehaviour {
         pos.y += 0.125f;
         transform.position = pos;
         shadow.localScale = shadowInitialScale / 3;
-        // Duration is 4 s plus 6 s per upgrade level. Index 2 is the shrink upgrade, index 0 the
-        // shield and index 3 police.
-        float timer = (GlobalPreferences.GetPowerupUpgrades()[2] * 6) + 4;
+        // Duration is 4 s plus 6 s per upgrade level.
+        float timer = (GlobalPreferences.GetPowerupUpgrades()[(int)PowerupType.Resize] * 6) + 4;
         
         float totalTime = timer;
         HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shrink);
@@ -710,7 +709,7 @@ public class CarBehaviour : MonoBehaviour {
         shieldOn = true;
 
         shieldRenderer.material.SetFloat("_On", 0.5f);
-        float timer = (GlobalPreferences.GetPowerupUpgrades()[0] * 6) + 4;
+        float timer = (GlobalPreferences.GetPowerupUpgrades()[(int)PowerupType.Shield] * 6) + 4;
         
         float totalTime = timer;
         HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Shield);
@@ -739,7 +738,7 @@ public class CarBehaviour : MonoBehaviour {
 
     IEnumerator PoliceCor(int lane) {
         //Bonus setup
-        float timer = (GlobalPreferences.GetPowerupUpgrades()[3] * 6) + 4;
+        float timer = (GlobalPreferences.GetPowerupUpgrades()[(int)PowerupType.Police] * 6) + 4;
         
         float totalTime = timer;
         HUD.instance.currentBonusGizmo.Show(PowerupManager.Powerup.Police);

@@ -39,7 +39,7 @@ public class PlayerInput : SingletonBehaviour<PlayerInput> {
     #region MonoBehaviour-like functions
     void Start() {
         //Make phone always on
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     public int buttonDirection;

@@ -220,6 +220,11 @@ namespace UnityEngine
         public static int width = 320, height = 480, sleepTimeout;
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
