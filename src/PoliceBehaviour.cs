@@ -161,8 +161,8 @@ public class PoliceBehaviour : MonoBehaviour
 
         yield return new WaitForSeconds(17.5f);
 
-        // Setting chaseOver stops PoliceAI from overwriting acceleration, so the car keeps braking from
-        // here on.
+        // Setting chaseOver stops PoliceAI from overwriting acceleration, so the car keeps
+        // braking from here on.
         acceleration = -1f;
         chaseOver = true;
 
